@@ -1,0 +1,9 @@
+namespace RalbeVex.Public
+{
+    public enum ADBannerMode
+    {
+        show,
+        keep,
+        hide
+    }
+}
