@@ -73,7 +73,7 @@ namespace RalbeVex.Public
                     }
                 }
                 // Random.Range with ints excludes the upper bound, so mRandom lies in 0..total-1;
-                // with a total of 0 it returns 0 and the first supported entry is taken.
+                // with a total of 0 no entry is above it and the fallback above is kept.
                 int mRandom = UnityEngine.Random.Range(0, toltalPirority);
                 int pirority = 0;
                 for (int i = 0; i < adsData.Count; i++)
@@ -84,9 +84,9 @@ namespace RalbeVex.Public
                         {
                             pirority += adsData[i]["priority"].AsInt;
                         }
-                        // The test is >=, so with priorities 2 and 3 and mRandom 0, 1 or 2 the
-                        // first entry wins, giving it 3 of 5 draws rather than 2.
-                        if (pirority >= mRandom)
+                        // The first entry whose running sum is above mRandom wins: with priorities
+                        // 2 and 3 the first takes 2 of 5 draws.
+                        if (pirority > mRandom)
                         {
                             retAdData = adsData[i];
                             break;
@@ -341,9 +341,9 @@ namespace RalbeVex.Public
             // advances it even when it then returns 9 or decides not to show.
             int callTimes = AY_Data.GetInt("sys", paramName + "_times", 1);
             AY_Data.SetInt("sys", paramName + "_times", callTimes + 1, true);
-            // The lookup key always uses the caller's own tag, even when paramName fell back to
-            // the type default above, so a fallback tag gets showUntil 0 and never returns 9.
-            int showUntil = AY_Data.GetInt("appparams", adType + "_" + adTag + "_until", 0);
+            // The threshold belongs to the same key as the counter, the type default for a
+            // fallback tag.
+            int showUntil = AY_Data.GetInt("appparams", paramName + "_until", 0);
             AY_DebugForAY.Log(logTag, "AY_AdsUtils calltimes < showtimes_until " + callTimes + " " + showUntil + " " + (callTimes < showUntil));
             if (callTimes < showUntil)
             {
@@ -526,10 +526,9 @@ namespace RalbeVex.Public
                 return null;
             }
 
-            // The lower bound is 1, so mRandom is 1..total-1 and the subtraction loop stops at the
-            // entry whose running sum first reaches it; with a total of 1 Range returns 1 and the
-            // first entry wins.
-            int mRandom = UnityEngine.Random.Range(1, totalPirority); 
+            // mRandom is 1..total and the subtraction loop stops at the entry whose running sum
+            // first reaches it.
+            int mRandom = UnityEngine.Random.Range(1, totalPirority + 1);
 
             
 
@@ -1042,6 +1041,7 @@ namespace RalbeVex.Public
                 var value = SimpleJSON.JSONNode.Parse("{}");
                 value["item_id"] = varName;
                 value["item_count"].AsInt = AY_Data.GetInt("appparams", "rv_reward", 0);
+                return value;
             }
             return null;
         }
