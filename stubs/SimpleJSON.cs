@@ -70,10 +70,18 @@ namespace SimpleJSON
 
         public static bool operator ==(JSONNode a, object b)
         {
-            JSONNode bNode = b as JSONNode;
-            bool aIsNull = (object)a == null || a.children == null && a.value == null;
-            bool bIsNull = b == null || (object)bNode != null && bNode.children == null && bNode.value == null;
+            bool aIsNull = IsNull(a);
+            bool bIsNull = IsNull(b);
             return aIsNull || bIsNull ? aIsNull && bIsNull : ReferenceEquals(a, b);
+        }
+
+        /// <summary>
+        /// A null reference, a JSON null, or a missing key's or index's node.
+        /// </summary>
+        private static bool IsNull(object obj)
+        {
+            JSONNode node = obj as JSONNode;
+            return obj == null || (object)node != null && node.children == null && node.value == null;
         }
 
         public static bool operator !=(JSONNode a, object b)
