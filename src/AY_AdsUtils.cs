@@ -837,6 +837,7 @@ namespace RalbeVex.Public
         }
 
         static GameObject adBannerButton;
+        static Sprite adBannerWhiteSprite;
         public static void ShowADBannerButton(AY_AdBannerButtonStyle adBannerButtonStyle)
         {
             // The overlay appears only while the banner is both loading and shown; otherwise it is
@@ -883,9 +884,13 @@ namespace RalbeVex.Public
                     {
                         if (adBannerButtonStyle.sprite == null)
                         {
-                            // Without a sprite a 1x1 white sprite is used so the image colour
-                            // alone fills the overlay.
-                            adBannerButton.GetComponent<Image>().sprite = Sprite.Create(Texture2D.whiteTexture, new Rect(0, 0, 1, 1), Vector2.zero);
+                            // Without a sprite a 1x1 white sprite, made once, is used so the image
+                            // colour alone fills the overlay.
+                            if (adBannerWhiteSprite == null)
+                            {
+                                adBannerWhiteSprite = Sprite.Create(Texture2D.whiteTexture, new Rect(0, 0, 1, 1), Vector2.zero);
+                            }
+                            adBannerButton.GetComponent<Image>().sprite = adBannerWhiteSprite;
                             adBannerButton.GetComponent<Image>().type = UnityEngine.UI.Image.Type.Simple;
                         }
                         else
