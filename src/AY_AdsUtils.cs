@@ -60,7 +60,7 @@ namespace RalbeVex.Public
                 // itself have an unsupported method; callers check ad_method again.
                 SimpleJSON.JSONNode retAdData = adsData[0];
 
-                int toltalPirority = 0;
+                int totalPriority = 0;
 
                 for (int i = 0; i < adsData.Count; i++)
                 {
@@ -68,25 +68,25 @@ namespace RalbeVex.Public
                     {
                         if (adsData[i]["priority"] != null)
                         {
-                            toltalPirority += adsData[i]["priority"].AsInt;
+                            totalPriority += adsData[i]["priority"].AsInt;
                         }
                     }
                 }
                 // Random.Range with ints excludes the upper bound, so mRandom lies in 0..total-1;
                 // with a total of 0 no entry is above it and the fallback above is kept.
-                int mRandom = UnityEngine.Random.Range(0, toltalPirority);
-                int pirority = 0;
+                int mRandom = UnityEngine.Random.Range(0, totalPriority);
+                int priority = 0;
                 for (int i = 0; i < adsData.Count; i++)
                 {
                     if (adsData[i]["ad_method"] != null && supportAds.Contains(adsData[i]["ad_method"].Value))
                     {
                         if (adsData[i]["priority"] != null)
                         {
-                            pirority += adsData[i]["priority"].AsInt;
+                            priority += adsData[i]["priority"].AsInt;
                         }
                         // The first entry whose running sum is above mRandom wins: with priorities
                         // 2 and 3 the first takes 2 of 5 draws.
-                        if (pirority > mRandom)
+                        if (priority > mRandom)
                         {
                             retAdData = adsData[i];
                             break;
@@ -506,14 +506,14 @@ namespace RalbeVex.Public
             {
                 return null;
             }
-            int totalPirority = 0;
+            int totalPriority = 0;
             // Iterates backwards because entries failing the location check are removed in place
             // while indexing.
             for (int i = adsData.Childs.Count() - 1; i >= 0; i--)
             {
                 if (IsShowInLocal(adsData[i], adTag))
                 {
-                    totalPirority += adsData[i]["priority"].AsInt;
+                    totalPriority += adsData[i]["priority"].AsInt;
                 }
                 else
                 {
@@ -521,14 +521,14 @@ namespace RalbeVex.Public
                 }
             }
 
-            if (totalPirority == 0)
+            if (totalPriority == 0)
             {
                 return null;
             }
 
             // mRandom is 1..total and the subtraction loop stops at the entry whose running sum
             // first reaches it.
-            int mRandom = UnityEngine.Random.Range(1, totalPirority + 1);
+            int mRandom = UnityEngine.Random.Range(1, totalPriority + 1);
 
             
 
@@ -573,10 +573,10 @@ namespace RalbeVex.Public
         /// Drops entries still inside their view interval or click interval, and forgets the record
         /// of entries whose both intervals have passed so they start fresh.
         /// </summary>
-        static SimpleJSON.JSONNode GetAvaiableAdData(string adType)
+        static SimpleJSON.JSONNode GetAvailableAdData(string adType)
         {
-            SimpleJSON.JSONNode avaiableAdData = GetAdData(adType);
-            if (avaiableAdData == null || avaiableAdData.Childs.Count() <= 0)
+            SimpleJSON.JSONNode availableAdData = GetAdData(adType);
+            if (availableAdData == null || availableAdData.Childs.Count() <= 0)
             {
                 return null;
             }
@@ -584,45 +584,45 @@ namespace RalbeVex.Public
             SimpleJSON.JSONNode adShowed = AY_Data.GetJsonNode("sys", "screen_showed");
             if(adShowed == null || adShowed.Childs.Count() <= 0)
             {
-                AY_DebugForAY.Log(logTag, "GetAvaiableAdData avaiableAdData: " + avaiableAdData.ToString());
-                return avaiableAdData;
+                AY_DebugForAY.Log(logTag, "GetAvailableAdData availableAdData: " + availableAdData.ToString());
+                return availableAdData;
             }
-            AY_DebugForAY.Log(logTag, "GetAvaiableAdData avaiableAdData: " + avaiableAdData.ToString() + " adShowed: " + adShowed.ToString());
-            for (int i = avaiableAdData.Childs.Count() - 1; i >= 0; i--)
+            AY_DebugForAY.Log(logTag, "GetAvailableAdData availableAdData: " + availableAdData.ToString() + " adShowed: " + adShowed.ToString());
+            for (int i = availableAdData.Childs.Count() - 1; i >= 0; i--)
             {
-                string aid = avaiableAdData[i]["adid"].Value;
+                string aid = availableAdData[i]["adid"].Value;
                 if (adShowed[aid] != null)
                 {
                     int adTime = adShowed[aid]["time"].AsInt;
                     int adClickTime = adShowed[aid]["click_time"].AsInt;
                     // Missing intervals are written as 0, so an entry with no intervals always
                     // clears its record and stays available.
-                    if(avaiableAdData[i]["ad_interval"] == null)
+                    if(availableAdData[i]["ad_interval"] == null)
                     {
-                        avaiableAdData[i]["ad_interval"].AsInt = 0;
+                        availableAdData[i]["ad_interval"].AsInt = 0;
                     }
-                    if (avaiableAdData[i]["ad_interval_c"] == null)
+                    if (availableAdData[i]["ad_interval_c"] == null)
                     {
-                        avaiableAdData[i]["ad_interval_c"].AsInt = 0;
+                        availableAdData[i]["ad_interval_c"].AsInt = 0;
                     }
-                    AY_DebugForAY.LogFormat(logTag, "GetAvaiableAdData: adid:{0} curTime:{1} adTime:{2} adInterval:{3} adIntervalC:{4}", aid,
-                        AY_Utils.GetUtcDtSec(), adTime, avaiableAdData[i]["ad_interval"], avaiableAdData[i]["ad_interval_c"]);
+                    AY_DebugForAY.LogFormat(logTag, "GetAvailableAdData: adid:{0} curTime:{1} adTime:{2} adInterval:{3} adIntervalC:{4}", aid,
+                        AY_Utils.GetUtcDtSec(), adTime, availableAdData[i]["ad_interval"], availableAdData[i]["ad_interval_c"]);
                     // Both intervals must have passed, e.g. ad_interval 600 and ad_interval_c 3600
                     // keep an ad hidden for an hour after a click.
-                    if (AY_Utils.GetUtcDtSec() - adTime >= avaiableAdData[i]["ad_interval"].AsInt
-                        && AY_Utils.GetUtcDtSec() - adClickTime >= avaiableAdData[i]["ad_interval_c"].AsInt) {
+                    if (AY_Utils.GetUtcDtSec() - adTime >= availableAdData[i]["ad_interval"].AsInt
+                        && AY_Utils.GetUtcDtSec() - adClickTime >= availableAdData[i]["ad_interval_c"].AsInt) {
                         adShowed.Remove(aid);
                     }
                     else
                     {
-                        avaiableAdData.Remove(i);
+                        availableAdData.Remove(i);
                     }
                 }
             }
             // Written back every call because cleared records were removed from adShowed above.
             AY_Data.SetJsonNode("sys", "screen_showed", adShowed, true);
-            AY_DebugForAY.LogFormat(logTag, "GetAvaiableAdData avaiableAdData: {0}", avaiableAdData);
-            return avaiableAdData;
+            AY_DebugForAY.LogFormat(logTag, "GetAvailableAdData availableAdData: {0}", availableAdData);
+            return availableAdData;
         }
 
         /// <summary>
@@ -707,19 +707,19 @@ namespace RalbeVex.Public
             {
                 AY_DebugForAY.Log(logTag, "AY_AdsUtils ShowInterstitial: should show");
                 
-                SimpleJSON.JSONNode adAvaiableData = GetAvaiableAdData("screen");
+                SimpleJSON.JSONNode adAvailableData = GetAvailableAdData("screen");
                 // "sav" entries are used only for the "dpend" tag with dp_ad set to 1; every other
                 // call excludes them.
                 if (adTag == "dpend" && AY_Data.GetInt("appparams", "dp_ad", 0) == 1)
                 {
-                    adAvaiableData = FilterAdMethod(adAvaiableData, "sav");
+                    adAvailableData = FilterAdMethod(adAvailableData, "sav");
                 }else
                 {
-                    adAvaiableData = RemoveAdMethod(adAvaiableData, "sav");
+                    adAvailableData = RemoveAdMethod(adAvailableData, "sav");
                 }
 
 
-                SimpleJSON.JSONNode choosedAdData = GetRandomAd(adAvaiableData, adTag);
+                SimpleJSON.JSONNode choosedAdData = GetRandomAd(adAvailableData, adTag);
                 AY_DebugForAY.Log(logTag, "ShowADInterstitial adData: " + (choosedAdData == null ? "null" : choosedAdData.ToString()));
                 if (choosedAdData != null && choosedAdData["ad_method"] != null)
                 {
@@ -955,8 +955,8 @@ namespace RalbeVex.Public
             int showRet = AdTagShouldShow(adType, adTag);
             if (showRet == 0)
             {
-                SimpleJSON.JSONNode mAvaiableAdData = GetAvaiableAdData("message");
-                SimpleJSON.JSONNode mAdData = GetRandomAd(mAvaiableAdData, adTag);
+                SimpleJSON.JSONNode mAvailableAdData = GetAvailableAdData("message");
+                SimpleJSON.JSONNode mAdData = GetRandomAd(mAvailableAdData, adTag);
                 if (mAdData != null)
                 {
                     AY_DebugForAY.Log(logTag, "ShowMessageBox " + mAdData.ToString());
@@ -1156,7 +1156,7 @@ namespace RalbeVex.Public
             {
                 adShowed[adId] = SimpleJSON.JSONNode.Parse("{}");
             }
-            // Only the click time is stored; GetAvaiableAdData checks it against "ad_interval_c".
+            // Only the click time is stored; GetAvailableAdData checks it against "ad_interval_c".
             adShowed[adId]["click_time"].AsInt = AY_Utils.GetUtcDtSec();
             AY_Data.SetJsonNode("sys", "screen_showed", adShowed, true);
         }
