@@ -120,7 +120,7 @@ namespace RalbeVex.Public
             // On resume after a suspension longer than "resume_interval" seconds, a message ad is
             // tried unless the play-ground screen is showing; a resume interstitial is tried on
             // every resume.
-            Action<bool> ia = isPause =>
+            Action<bool> onApplicationPause = isPause =>
             {
                 if (isPause == false)
                 {
@@ -139,7 +139,7 @@ namespace RalbeVex.Public
                     timeSuspend = AY_Utils.GetUtcDtSec();
                 }
             };
-            AY_Helper.AddOnSystem(ia);
+            AY_Helper.AddOnSystem(onApplicationPause);
 
             AY_Helper.PerformWithDelay(1f, () =>
             {
@@ -435,12 +435,12 @@ namespace RalbeVex.Public
             {
                 return adData;
             }
-            string adShowed = AY_Data.GetString("sys", "aids", string.Empty);
+            string installedAids = AY_Data.GetString("sys", "aids", string.Empty);
             
-            AY_DebugForAY.Log(logTag, "FilterAdData FilterAdData: " + adShowed);
-            if (!string.IsNullOrEmpty(adShowed))
+            AY_DebugForAY.Log(logTag, "FilterAdData FilterAdData: " + installedAids);
+            if (!string.IsNullOrEmpty(installedAids))
             {
-                string[] aids = adShowed.Split(',');
+                string[] aids = installedAids.Split(',');
                 for (int i = adData.Childs.Count() - 1; i >= 0; i--)
                 {
                     // Entries whose "aid" is in the comma list "aids" are dropped, except method
@@ -590,11 +590,11 @@ namespace RalbeVex.Public
             AY_DebugForAY.Log(logTag, "GetAvailableAdData availableAdData: " + availableAdData.ToString() + " adShowed: " + adShowed.ToString());
             for (int i = availableAdData.Childs.Count() - 1; i >= 0; i--)
             {
-                string aid = availableAdData[i]["adid"].Value;
-                if (adShowed[aid] != null)
+                string adId = availableAdData[i]["adid"].Value;
+                if (adShowed[adId] != null)
                 {
-                    int adTime = adShowed[aid]["time"].AsInt;
-                    int adClickTime = adShowed[aid]["click_time"].AsInt;
+                    int adTime = adShowed[adId]["time"].AsInt;
+                    int adClickTime = adShowed[adId]["click_time"].AsInt;
                     // Missing intervals are written as 0, so an entry with no intervals always
                     // clears its record and stays available.
                     if(availableAdData[i]["ad_interval"] == null)
@@ -605,13 +605,13 @@ namespace RalbeVex.Public
                     {
                         availableAdData[i]["ad_interval_c"].AsInt = 0;
                     }
-                    AY_DebugForAY.LogFormat(logTag, "GetAvailableAdData: adid:{0} curTime:{1} adTime:{2} adInterval:{3} adIntervalC:{4}", aid,
+                    AY_DebugForAY.LogFormat(logTag, "GetAvailableAdData: adid:{0} curTime:{1} adTime:{2} adInterval:{3} adIntervalC:{4}", adId,
                         AY_Utils.GetUtcDtSec(), adTime, availableAdData[i]["ad_interval"], availableAdData[i]["ad_interval_c"]);
                     // Both intervals must have passed, e.g. ad_interval 600 and ad_interval_c 3600
                     // keep an ad hidden for an hour after a click.
                     if (AY_Utils.GetUtcDtSec() - adTime >= availableAdData[i]["ad_interval"].AsInt
                         && AY_Utils.GetUtcDtSec() - adClickTime >= availableAdData[i]["ad_interval_c"].AsInt) {
-                        adShowed.Remove(aid);
+                        adShowed.Remove(adId);
                     }
                     else
                     {
@@ -904,7 +904,8 @@ namespace RalbeVex.Public
                         textComponent.font = adBannerButtonStyle.textFont == null ? Resources.GetBuiltinResource(typeof(Font), "Arial.ttf") as Font : adBannerButtonStyle.textFont;
                         textComponent.color = adBannerButtonStyle.textColor;
                         textComponent.text = adBannerButtonStyle.text;
-                        textComponent.resizeTextMaxSize = adBannerButtonStyle.textSize; adBannerButton.SetActive(true);
+                        textComponent.resizeTextMaxSize = adBannerButtonStyle.textSize;
+                        adBannerButton.SetActive(true);
 
                         // Moved last so it draws above other canvas children.
                         adBannerButton.transform.SetAsLastSibling();
@@ -1195,9 +1196,9 @@ namespace RalbeVex.Public
         /// <summary>
         /// Takes the text before the first '-', e.g. "as" gives "as_default".
         /// </summary>
-        static string GetAdTagDefault(string adTag)
+        static string GetAdTagDefault(string adType)
         {
-            return adTag.Split('-')[0] + "_default";
+            return adType.Split('-')[0] + "_default";
         }
     }
 }
